@@ -15,6 +15,10 @@ namespace EPiServer.Optimizely.Tests
         public OptimizelySettingsTests()
         {
             var store = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "App_Data");
+            if (File.Exists(store))
+            {
+                File.Delete(store);
+            }
             if (Directory.Exists(store))
             {
                 Directory.Delete(store, true);
