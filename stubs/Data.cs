@@ -9,6 +9,7 @@ using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Web.Hosting;
+using System.Xml.Linq;
 using System.Xml.Serialization;
 
 namespace EPiServer.Data
@@ -28,7 +29,7 @@ namespace EPiServer.Data
     internal static class Host
     {
         // Outside a web host (a test runner's app domain) Mono's System.Web takes ConfigurationManager
-        // over and loses the domain's config file, so that file is read directly.
+        // over and loses the domain's config file, so its appSettings are read directly.
         public static NameValueCollection Settings
         {
             get
@@ -38,11 +39,10 @@ namespace EPiServer.Data
                     return ConfigurationManager.AppSettings;
                 }
 
-                var map = new ExeConfigurationFileMap { ExeConfigFilename = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile };
                 var settings = new NameValueCollection();
-                foreach (KeyValueConfigurationElement setting in ConfigurationManager.OpenMappedExeConfiguration(map, ConfigurationUserLevel.None).AppSettings.Settings)
+                foreach (var setting in XDocument.Load(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile).Root.Element("appSettings").Elements("add"))
                 {
-                    settings.Add(setting.Key, setting.Value);
+                    settings.Add((string)setting.Attribute("key"), (string)setting.Attribute("value"));
                 }
                 return settings;
             }
