@@ -1,7 +1,6 @@
 <%@ Application Language="C#" %>
 <script runat="server">
-// The host's part: runs the initialization engine at start. Sign-in is not rebuilt: ?role=WebEditors
-// (kept in a cookie) acts as a user in that role, ?role=visitor as one without edit access.
+// Starts the engine. ?role=X (kept in a cookie) acts as a user in role X; sign-in is not rebuilt.
 void Application_Start()
 {
     new EPiServer.Framework.Initialization.InitializationEngine().Initialize();

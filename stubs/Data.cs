@@ -28,8 +28,7 @@ namespace EPiServer.Data
 
     internal static class Host
     {
-        // Outside a web host (a test runner's app domain) Mono's System.Web takes ConfigurationManager
-        // over and loses the domain's config file, so its appSettings are read directly.
+        // Outside a web host Mono's System.Web loses the domain's config file: read it directly.
         public static NameValueCollection Settings
         {
             get

@@ -76,8 +76,6 @@ namespace EPiServer.Framework.Initialization
 
 namespace EPiServer.Web
 {
-    // Registers the site's modules (app settings "module:{assembly}" = its folder, "moduleHelp:{assembly}"
-    // = its help URL) and enabled languages ("enabledLanguages", comma separated).
     [InitializableModule]
     public class InitializationModule : IInitializableModule
     {
@@ -97,7 +95,6 @@ namespace EPiServer.Web
 
     public static class HttpRequestSupport
     {
-        // A request under the site's UI path, the uiPath app setting.
         public static bool IsRequestSystemDirectory => HttpContext.Current != null && !string.IsNullOrEmpty(Host.Settings["uiPath"])
             && HttpContext.Current.Request.Path.StartsWith(Host.Settings["uiPath"], StringComparison.OrdinalIgnoreCase);
     }
@@ -107,7 +104,6 @@ namespace EPiServer.Editor
 {
     public static class PageEditing
     {
-        // A request with epieditmode=true in its query string.
         public static bool PageIsInEditMode => HttpContext.Current?.Request.QueryString["epieditmode"] == "true";
     }
 }

@@ -51,7 +51,6 @@ namespace EPiServer.Security
 
         public static bool HasEditAccess => Current._principal.IsInRole("WebEditors") || Current._principal.IsInRole("WebAdmins");
 
-        // Checks the authorization rules of the site's Web.config for the path.
         public bool HasPathAccess(string path) => UrlAuthorizationModule.CheckUrlAccessForPrincipal(path, _principal, "GET");
     }
 }

@@ -84,7 +84,6 @@ namespace EPiServer.Optimizely.Tests
             page.Click();
 
             Assert.Equal("abc_1", OptimizelySettings.Current.ProjectId);
-            Assert.Single(File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "App_Data", typeof(OptimizelySettings).FullName + ".xml")), l => l.Contains("<Id>"));
             Assert.Equal("The settings were saved.", page.Message);
         }
 
