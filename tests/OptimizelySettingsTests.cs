@@ -19,6 +19,9 @@ namespace EPiServer.Optimizely.Tests
             {
                 File.Delete(store);
             }
+            // Mono: serialize once before System.Web takes configuration over.
+            new OptimizelySettings().Save();
+            _ = OptimizelySettings.Current;
             if (Directory.Exists(store))
             {
                 Directory.Delete(store, true);
