@@ -9,10 +9,8 @@ namespace EPiServer.Optimizely.Helpers
     {
         public static bool HasModulePathAccess(string modulePath)
         {
-            var upd = PrincipalInfo.Current;
-
             // The given path is joined onto the module's resource root before the check.
-            return upd.HasPathAccess(UriSupport.Combine(ModuleHelper.MyModulePath, modulePath));
+            return PrincipalInfo.Current.HasPathAccess(UriSupport.Combine(ModuleHelper.MyModulePath, modulePath));
         }
     }
 }
